@@ -92,9 +92,8 @@ namespace AppServerClient
             }
             catch (TimeoutException exep)
             {
-                InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return result == null ? DBNull.Value : result;
+                // A timeout does not show whether the server applied the delta, so it is not repeated.
+                throw new COMException(exep.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -533,12 +532,8 @@ namespace AppServerClient
             }
             catch (TimeoutException exep)
             {
-                InicializaServer();
-                object[] PARAM = (object[])pDataIN;
-                object[] Datos;
-                int res = com.EjecutarSQL(PARAM, out Datos, out pStError);
-                pDataOUT = Datos;
-                return res;
+                // A timeout does not show whether the server ran the statement, so it is not repeated.
+                throw new COMException(exep.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -550,13 +545,16 @@ namespace AppServerClient
 
         /// <summary>
         /// The two values go straight to ServiceWrapper to open the channel. They are also kept so
-        /// InicializaServer can open a new channel later. Calling this again replaces com without
-        /// closing the previous channel.
+        /// InicializaServer can open a new channel later. Calling this again aborts the previous
+        /// channel before it replaces com.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+
+            if (com != null)
+                ((IClientChannel)com).Abort();
 
             ServiceWrapper<IAppServerService> servicio = new ServiceWrapper<IAppServerService>(valueA, valueB);
             com = servicio.Channel;

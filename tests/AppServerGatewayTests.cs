@@ -102,7 +102,7 @@ namespace AppServerClient.Tests
         }
 
         [Fact]
-        public void EjecutarSQLReturnsTheRows()
+        public void EjecutarSQLReturnsTheRowsAndDoesNotRepeatAStatementThatTimedOut()
         {
             LogIn();
             object rows;
@@ -110,17 +110,21 @@ namespace AppServerClient.Tests
             Assert.Equal(0, gateway.EjecutarSQL(new object[] { "select 1" }, out rows, out error));
             Assert.Equal(new object[] { "select 1" }, (object[])rows);
             Assert.Equal("", error);
+
+            // Under Mono, the first call after the server restarts times out.
+            RestartServer();
+            COMException failure = Assert.Throws<COMException>(() => gateway.EjecutarSQL(new object[] { "insert 1" }, out rows, out error));
+            Assert.Contains("TimeoutException", failure.Message);
         }
 
         [Fact]
-        public void EjecutarSQLReconnectsAndLogsInAgainAfterALostConnection()
+        public void AS_GetRecordsReconnectsAndLogsInAgainAfterALostConnection()
         {
             LogIn();
             RestartServer();
-            object rows;
-            string error;
-            Assert.Equal(0, gateway.EjecutarSQL(new object[] { "select 1" }, out rows, out error));
-            Assert.Equal(new object[] { "select 1" }, (object[])rows);
+            int recsOut;
+            object parameters = "a", owner = null;
+            Assert.Equal("a", gateway.AS_GetRecords("prov", -1, out recsOut, 0, "select", ref parameters, ref owner));
         }
 
         [Fact]
@@ -131,7 +135,9 @@ namespace AppServerClient.Tests
             string error;
             gateway.ProgramLogin(new object[] { "", "secret" }, out data, out error);
             RestartServer();
-            COMException failure = Assert.Throws<COMException>(() => gateway.EjecutarSQL(new object[] { "select 1" }, out data, out error));
+            int recsOut;
+            object parameters = "a", owner = null;
+            COMException failure = Assert.Throws<COMException>(() => gateway.AS_GetRecords("prov", -1, out recsOut, 0, "select", ref parameters, ref owner));
             Assert.Equal("No user was given", failure.Message);
         }
 
@@ -151,13 +157,17 @@ namespace AppServerClient.Tests
         }
 
         [Fact]
-        public void AS_ApplyUpdatesTurnsANullResultIntoDBNull()
+        public void AS_ApplyUpdatesTurnsANullResultIntoDBNullAndDoesNotRepeatADeltaThatTimedOut()
         {
             LogIn();
             int errorCount;
             object owner = null;
             Assert.Equal(DBNull.Value, gateway.AS_ApplyUpdates("prov", new byte[] { 1, 2 }, -1, out errorCount, ref owner));
             Assert.Equal(0, errorCount);
+
+            RestartServer();
+            COMException failure = Assert.Throws<COMException>(() => gateway.AS_ApplyUpdates("prov", new byte[] { 1, 2 }, -1, out errorCount, ref owner));
+            Assert.Contains("TimeoutException", failure.Message);
         }
 
         [Fact]
