@@ -13,7 +13,7 @@ namespace AppServerClient
     [Guid("6076B7E7-CC39-42F6-9148-6603BA8C7129")]
     public interface IAppServerGateway
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -51,7 +51,7 @@ namespace AppServerClient
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -62,7 +62,7 @@ namespace AppServerClient
         private IAppServerService com;
         object g_data_in, g_data_out;
         string g_Txterror;
-        string g_valueA, g_valueB;
+        string g_host, g_port;
 
         #region "AppServer Migrado"
 
@@ -548,15 +548,15 @@ namespace AppServerClient
         /// InicializaServer can open a new channel later. Calling this again aborts the previous
         /// channel before it replaces com.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
             if (com != null)
                 ((IClientChannel)com).Abort();
 
-            ServiceWrapper<IAppServerService> servicio = new ServiceWrapper<IAppServerService>(valueA, valueB);
+            ServiceWrapper<IAppServerService> servicio = new ServiceWrapper<IAppServerService>(host, port);
             com = servicio.Channel;
         }
 
