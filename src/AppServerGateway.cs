@@ -1,9 +1,7 @@
 using Midas;
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
 using KactusDiscovery;
 using AppServerClient.ServiceReference;
 
@@ -31,7 +29,7 @@ namespace AppServerClient
     [Guid("257D7BE7-979D-4143-BE14-F4A69E3D41BE")]
     public class AppServerGateway : IAppServerGateway, IAppServer, System.IDisposable
     {
-        #region "iayos"
+        #region "Reconnect"
 
         /// <summary>
         /// This user-facing message replaces the original exception text whenever a timeout or lost
@@ -79,7 +77,7 @@ namespace AppServerClient
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // The reconnect builds a new channel from the stored values, logs in again with
                 // the stored login payload, and then repeats the update once. A second failure is
@@ -135,14 +133,14 @@ namespace AppServerClient
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PARAM, ref OwnerData);
                 Params = "";
                 return result;
             }
-            catch (TimeoutException exep)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PARAM, ref OwnerData);
@@ -178,7 +176,7 @@ namespace AppServerClient
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, PARAM);
@@ -203,7 +201,7 @@ namespace AppServerClient
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -227,7 +225,7 @@ namespace AppServerClient
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -251,7 +249,7 @@ namespace AppServerClient
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -432,8 +430,6 @@ namespace AppServerClient
                 object[] o_DatosOut;
                 com.BuscarPathProgramaArreglo(PARAM, pStParams, pStTipUsua, pStCodUsua, out o_DatosOut);
                 pDataOUT = o_DatosOut;
-
-                return;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -458,8 +454,7 @@ namespace AppServerClient
             try
             {
                 object[] PARAM = (object[])pDataIN;
-                int res = com.GenerarRMT(PARAM);
-                return res;
+                return com.GenerarRMT(PARAM);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -518,7 +513,7 @@ namespace AppServerClient
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ex)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // The retry casts pDataIN again because the PARAM from the try block is out of
                 // scope here. The statement runs a second time on the new session only if
@@ -556,8 +551,7 @@ namespace AppServerClient
             if (com != null)
                 ((IClientChannel)com).Abort();
 
-            ServiceWrapper<IAppServerService> servicio = new ServiceWrapper<IAppServerService>(host, port);
-            com = servicio.Channel;
+            com = new ServiceWrapper<IAppServerService>(host, port).Channel;
         }
 
         /// <summary>
